@@ -374,6 +374,14 @@ public class AdsBannerManager : MonoBehaviour {
 	/// バナーを表示する際に動く処理.
 	/// </summary>
 	public void Show(){
+		// バナー表示.
+		CancelInvoke ("setBannerDispersion");
+		bBannerShow = true;
+
+		setBannerDispersion ();
+		if ( 0 < fBannerRefreshRate ) {
+			InvokeRepeating ("setBannerDispersion", fBannerRefreshRate, fBannerRefreshRate);
+		}
 	}
 
 	/// <summary>
@@ -422,6 +430,7 @@ public class AdsBannerManager : MonoBehaviour {
 
 				//指定バナー表示
 				showBannerTarget();
+				strPrevBanner = strNowBanner;
 			}
 		} else {
 			// 海外転生あどふりのみ.

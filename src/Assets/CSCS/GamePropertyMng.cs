@@ -22,6 +22,7 @@ public class GamePropertyMng : MonoBehaviour
 	public string strCommonResPath;	// 共通リソース、主にバンドルの。カンマ区切りで複数選択可
 	public string strOpeningResPath;	// オープニングのリソース、主にバンドルの。カンマ区切りで複数選択可
 	public string strGameResPath;	// ベース部分のリソース、主にバンドルの。カンマ区切りで複数選択可
+	public string strReviewURL;	// レビューするストアのページ
 
 	[HideInInspector]
 	public bool bItemUseFlg = false;	// アイテム使用中フラグ

@@ -2203,6 +2203,8 @@ public class GameMng : GamePropertyMng {
 
 	//for Android title起動時
 	public void callReview(){
+		Application.OpenURL(strReviewURL);
+		gcPP.setPPeview();
 	}
 
 

@@ -649,6 +649,7 @@ public class AdsManager : MonoBehaviour
 
     public void testBannerShow(string[] strArrArg)
     {
+        ctrlBannerView(int.Parse(strArrArg[0]), true);
     }
 
     public void testBannerHide(string[] strArrArg)
@@ -658,6 +659,7 @@ public class AdsManager : MonoBehaviour
 
     public void testIconShow(string[] strArrArg)
     {
+        ctrlIconView(int.Parse(strArrArg[0]), true);
     }
 
     public void testIconHide(string[] strArrArg)
@@ -667,6 +669,7 @@ public class AdsManager : MonoBehaviour
 
     public void testIntersShow(string[] strArrArg)
     {
+        ctrlIntersView(strArrArg[0]);
     }
 
     public void testWallShow(string[] strArrArg)

@@ -560,6 +560,15 @@ public class AdsIconManager : MonoBehaviour
 
     public void Show()
     {
+        CancelInvoke( "setIconDispersion" );
+
+        bIconShow                   = true;
+
+        setIconDispersion();
+        if( 0 < fIconRefreshRate )
+        {
+            InvokeRepeating( "setIconDispersion", fIconRefreshRate, fIconRefreshRate );
+        }
     }
 
 
@@ -601,6 +610,7 @@ public class AdsIconManager : MonoBehaviour
 
             // 新規の処理
             showTargetIcon();
+            strPrevIcon = strNowIcon;
         }
     }
 
@@ -624,5 +634,16 @@ public class AdsIconManager : MonoBehaviour
 
     public void showTargetIcon()
     {
+        switch( strNowIcon )
+        {
+            case "i-mobile":
+                iIconImViewNum++;
+                setShowImIcon( true );
+                break;
+            case "nend":
+                iIconNendViewNum++;
+                setShowNendIcon( true );
+                break;
+        }
     }
 }

@@ -320,7 +320,7 @@ public class AdsIntersManager : MonoBehaviour
 
         yield return new WaitForSeconds( fWInterVal1 );
 
-        if( WIntersAdNetworkAndroid1 == AdDataType.enumWIntersAndroid.Im )
+        if( WIntersAdNetworkAndroid1 == AdDataType.enumWIntersAndroid.imobile )
         {
             setShowImInters( (float)(0.0f) );
         }
@@ -337,7 +337,7 @@ public class AdsIntersManager : MonoBehaviour
         {
             yield return new WaitForSeconds( fWInterVal2 );
 
-            if( WIntersAdNetworkAndroid2 == AdDataType.enumWIntersAndroid.Im )
+            if( WIntersAdNetworkAndroid2 == AdDataType.enumWIntersAndroid.imobile )
             {
                 setShowImInters( (float)(0.0f) );
             }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// UI Rootの画面サイズ調整
+public class NGUIUtilScalableUIRoot : MonoBehaviour
+{
+}
