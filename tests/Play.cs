@@ -17,6 +17,14 @@ public static class Play
         return dir;
     }
 
+    // A data folder whose saved data file holds these "key=value" lines.
+    public static string Saved(params string[] lines)
+    {
+        string data = NewData();
+        File.WriteAllLines(Path.Combine(data, "PlayerPrefs.txt"), lines);
+        return data;
+    }
+
     // A new run of the app on the data folder (a new one when none is given); rates: null for the inspector's.
     public static string Start(string data = null, string rates = null, SystemLanguage language = SystemLanguage.Japanese)
     {
