@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -236,41 +235,33 @@ namespace UnityEngine
         public static string TextField(Rect position, string text) { Host.Gui.Add("TextField " + text); return text; }
     }
 
-    // file:// is read at once; http(s):// is fetched in the background, isDone when it has answered.
+    // file:// and http(s):// are read at once (the stand-in's frames take no real time), so isDone is always true.
     public class WWW
     {
         public readonly string url;
         public byte[] bytes;
         public string error;
-        readonly Task task;
 
         public WWW(string url)
         {
             this.url = url;
-            if (url.StartsWith("file://"))
-            {
-                try { bytes = File.ReadAllBytes(new Uri(url).LocalPath); }
-                catch (Exception e) { error = e.Message; }
-                task = Task.CompletedTask;
-            }
-            else task = Fetch();
-        }
-
-        async Task Fetch()
-        {
             try
             {
-                using (HttpClient client = new HttpClient())
+                if (url.StartsWith("file://")) bytes = File.ReadAllBytes(new Uri(url).LocalPath);
+                else
                 {
-                    HttpResponseMessage res = await client.GetAsync(url);
-                    if (res.IsSuccessStatusCode) bytes = await res.Content.ReadAsByteArrayAsync();
-                    else error = (int)res.StatusCode + " " + res.ReasonPhrase;
+                    using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) })
+                    {
+                        HttpResponseMessage res = client.GetAsync(url).GetAwaiter().GetResult();
+                        if (res.IsSuccessStatusCode) bytes = res.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+                        else error = (int)res.StatusCode + " " + res.ReasonPhrase;
+                    }
                 }
             }
             catch (Exception e) { error = e.Message; }
         }
 
-        public bool isDone { get { return task.IsCompleted; } }
+        public bool isDone { get { return true; } }
         public string text { get { return bytes == null ? string.Empty : Encoding.UTF8.GetString(bytes); } }
     }
 
