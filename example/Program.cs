@@ -82,7 +82,8 @@ public static class Program
         return true;
     }
 
-    // The active objects as a tree with what they show and play, the ads on screen and what OnGUI draws.
+    // The active objects as a tree with what they show and play ("(off)": its BoxCollider is off, it takes no tap),
+    // the ads on screen and what OnGUI draws.
     public static string Show()
     {
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
@@ -101,6 +102,7 @@ public static class Program
         if (sprite != null && sprite.spriteName != string.Empty) sb.Append(" [" + sprite.spriteName + (sprite.enabled ? "" : " hidden") + "]");
         UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
         if (label != null) sb.Append(" \"" + label.text + "\"");
+        if (go.GetComponents<BoxCollider>().Any(b => !b.enabled)) sb.Append(" (off)");
         foreach (AudioSource a in go.GetComponents<AudioSource>())
             if (a.Playing != null) sb.Append(" playing " + a.Playing + " at " + a.volume.ToString(CultureInfo.InvariantCulture));
         sb.AppendLine();
