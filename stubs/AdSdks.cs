@@ -151,8 +151,11 @@ public class NendAdIcon : NendAd
     public Icon[] icon;
 }
 
+// The SDK's interstitial object (the ads layer creates it once and names it for the SDK) lives across scenes.
 public class NendAdInterstitial : MonoBehaviour
 {
+    void Awake() { DontDestroyOnLoad(gameObject); }
+
     public void Load(string apiKey, string spotId) { Debug.Log("[ad] nend interstitial load " + apiKey + "/" + spotId); }
 
     public void Show(string spotId)
@@ -176,8 +179,11 @@ public class AdfurikunUtility : MonoBehaviour
     }
 }
 
+// The SDK's manager (created once by the ads layer) lives across scenes.
 public class AidManager : MonoBehaviour
 {
+    void Awake() { DontDestroyOnLoad(gameObject); }
+
     public string AidID;
 }
 
