@@ -124,6 +124,9 @@ public abstract class NendAd : MonoBehaviour
         public Margin margin;
     }
 
+    // The SDK's objects are made once by the ads layer and live across scenes, as it does.
+    void Awake() { DontDestroyOnLoad(gameObject); }
+
     public Account account = new Account();
     public bool automaticDisplay, outputLog;
     public Gravity[] gravity;
@@ -151,7 +154,6 @@ public class NendAdIcon : NendAd
     public Icon[] icon;
 }
 
-// The SDK's interstitial object (the ads layer creates it once and names it for the SDK) lives across scenes.
 public class NendAdInterstitial : MonoBehaviour
 {
     void Awake() { DontDestroyOnLoad(gameObject); }
@@ -168,7 +170,11 @@ public class AdfurikunUtility : MonoBehaviour
 {
     public static AdfurikunUtility instance;
 
-    void Awake() { instance = this; }
+    void Awake()
+    {
+        instance = this;
+        DontDestroyOnLoad(gameObject);
+    }
 
     public void showBannerAd(int no) { AdStandIn.Show("Adfurikun banner " + no, true); }
     public void hideBannerAd(int no) { AdStandIn.Show("Adfurikun banner " + no, false); }
@@ -179,7 +185,6 @@ public class AdfurikunUtility : MonoBehaviour
     }
 }
 
-// The SDK's manager (created once by the ads layer) lives across scenes.
 public class AidManager : MonoBehaviour
 {
     void Awake() { DontDestroyOnLoad(gameObject); }

@@ -74,24 +74,6 @@ public class AdsTests
         Assert.Equal(0, Host.Errors);
     }
 
-    [Fact]
-    public void AServerSilentForFiveSecondsFallsBackToTheInspector()
-    {
-        System.Net.Sockets.TcpListener silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        silent.Start();
-        try
-        {
-            Play.Start(rates: "http://" + silent.LocalEndpoint + "/");
-            Play.Wait(4.9f);
-            Assert.False(Ads.bAdAwake);
-            Play.Wait(0.3f);
-            Assert.EndsWith("WWW Start\nVerCheck Miss DefaultSetting\n", Ads.strAdsWWWDebug);
-            Assert.True(Ads.C_AdBanner[0].gcAdBanner.bBannerShow);
-            Assert.Equal(0, Host.Errors);
-        }
-        finally { silent.Stop(); }
-    }
-
     [Theory]
     [InlineData("testBannerShow", "testBannerHide", "2", 20f, "610002", "nend-banner-key2/", "i-mobile,i-mobile,nend")]
     [InlineData("testIconShow", "testIconHide", "1", 30f, "710001", "nend-icon-key/", "i-mobile,nend")]

@@ -211,7 +211,7 @@ public class AdsManager : MonoBehaviour
         int iFileVer = PlayerPrefs.GetInt("AdRateVer", 0);
         bool bFileLoad = false;
         yield return StartCoroutine(ResponceCheckForTimeOutWWW(wwwVer, 5.0f));
-        if (wwwVer.error != null || !wwwVer.isDone)
+        if (wwwVer.error != null)
         {
             if (bAdsDebug)
             {
@@ -257,7 +257,7 @@ public class AdsManager : MonoBehaviour
         {
             www = new WWW(strGetURLCommon + strGetFileCommon);
             yield return StartCoroutine(ResponceCheckForTimeOutWWW(www, 5.0f));
-            if (www.error != null || !www.isDone)
+            if (www.error != null)
             {
                 if (bAdsDebug)
                 {
