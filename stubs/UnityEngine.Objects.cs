@@ -34,17 +34,15 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject go = original as GameObject ?? ((Component)original).gameObject;
-            GameObject copy = GameObject.Clone(go, null, true);
-            copy.name = go.name + "(Clone)";
+            GameObject copy = GameObject.Clone((GameObject)original, null, true);
+            copy.name = original.name + "(Clone)";
             copy.AwakeTree();
-            return original is GameObject ? copy : copy.GetComponent(original.GetType());
+            return copy;
         }
 
         public static void DontDestroyOnLoad(Object o)
         {
-            GameObject go = o as GameObject ?? ((Component)o).gameObject;
-            go.bKeep = true;
+            ((GameObject)o).bKeep = true;
         }
     }
 
@@ -197,13 +195,8 @@ namespace UnityEngine
 
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
         public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(string type) { return gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() where T : Component { return gameObject.GetComponents<T>(); }
-        public void SendMessage(string method) { gameObject.SendMessage(method); }
-        public void SendMessage(string method, object value) { gameObject.SendMessage(method, value); }
 
         internal void WakeUp()
         {
