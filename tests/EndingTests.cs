@@ -9,9 +9,7 @@ public class EndingTests
     // A new run on a new data folder whose saved data holds the given "key=value" words.
     static void Start(string strPrefs)
     {
-        string data = Play.NewData();
-        File.WriteAllLines(Path.Combine(data, "PlayerPrefs.txt"), strPrefs.Split(' '));
-        Play.Start(data);
+        Play.Start(Play.Saved(strPrefs.Split(' ')));
         Play.Wait(1);
     }
 

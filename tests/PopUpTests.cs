@@ -9,8 +9,7 @@ public class PopUpTests
     // A saved game past the opening, then the game screen.
     static string Start(string prefs, string data = null)
     {
-        data = data ?? Play.NewData();
-        if (prefs != null) File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "Opening=1\nExp=5\n" + prefs);
+        data = data ?? Play.Saved(("Opening=1\nExp=5\n" + prefs).Split('\n'));
         Play.Start(data);
         Play.Wait(1);
         return data;
