@@ -28,8 +28,6 @@ public class UIWidget : MonoBehaviour
 {
     public Color color = Color.white;
     public int depth;
-
-    public float alpha { get { return color.a; } set { color.a = value; } }
 }
 
 public class UISprite : UIWidget
@@ -87,4 +85,10 @@ public class TweenAlpha : UITweener
 {
     public float from = 1f, to = 1f, value = 1f;
     protected override void OnUpdate(float factor) { value = from + (to - from) * factor; }
+}
+
+// Stand-in for NGUIUtilScalableUIRoot, an outside NGUI utility script that sizes the UI Root to the screen.
+// The game only fetches it as a component; nothing calls a member of it.
+public class NGUIUtilScalableUIRoot : MonoBehaviour
+{
 }

@@ -78,7 +78,7 @@ namespace UnityEngine
         public static void Log(object message) { Host.WriteLog(Convert.ToString(message, CultureInfo.InvariantCulture)); }
     }
 
-    public enum KeyCode { None, Escape, Home, Menu }
+    public enum KeyCode { Escape, Home, Menu }
 
     public static class Input
     {

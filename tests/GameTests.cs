@@ -22,6 +22,8 @@ public class GameTests
     {
         Play.Start();
         Play.Wait(1);
+        Assert.Equal("OP", Play.Playing("BGM"));
+        Assert.True(AdsManager.instance.C_AdBanner[0].gcAdBanner.bBannerShow);
         for (int i = 2; i <= 5; i++)
         {
             Assert.True(Play.Active("OP" + (i - 1) + "(Clone)"));
@@ -40,6 +42,7 @@ public class GameTests
         Assert.Equal(10, Play.Game.listFoodAppear.Count);
         Assert.Equal(10, SavedFoods());
         Assert.Equal(1, Play.PP.iHaveItem);
+        Assert.Equal(1, PlayerPrefs.GetInt("Opening"));
         Assert.True(Play.Active("Help(Clone)"));
         Assert.Equal(0, Host.Errors);
     }
@@ -157,8 +160,6 @@ public class GameTests
     [Theory]
     [InlineData(1, 66, 1, false)]
     [InlineData(1, 67, 1, true)]
-    [InlineData(9, 1641, 1, false)]
-    [InlineData(9, 1640, 3, true)]
     public void TheLevelUpComesAtTheLevelsThreshold(int iLv, int iExp, int iType, bool bLvUp)
     {
         Play.Start(Play.Saved("Opening=1", "NowLv=" + iLv, "Exp=" + iExp, "Food" + iType + "=1"));

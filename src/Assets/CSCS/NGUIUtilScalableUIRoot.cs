@@ -1,6 +1,0 @@
-using UnityEngine;
-
-// UI Rootの画面サイズ調整
-public class NGUIUtilScalableUIRoot : MonoBehaviour
-{
-}
