@@ -158,16 +158,16 @@ public class GameTests
     }
 
     [Theory]
-    [InlineData(1, 66, 1, false)]
-    [InlineData(1, 67, 1, true)]
-    public void TheLevelUpComesAtTheLevelsThreshold(int iLv, int iExp, int iType, bool bLvUp)
+    [InlineData(66, false)]
+    [InlineData(67, true)]
+    public void TheLevelUpComesAtTheLevelsThreshold(int iExp, bool bLvUp)
     {
-        Play.Start(Play.Saved("Opening=1", "NowLv=" + iLv, "Exp=" + iExp, "Food" + iType + "=1"));
+        Play.Start(Play.Saved("Opening=1", "NowLv=1", "Exp=" + iExp, "Food1=1"));
         Play.Wait(0.5f);
         Play.Send("GameMng", "setFoodEat", "1");
         Until(() => Play.Game.listFoodAppear.Count == 0, 10);
 
         Assert.Equal(bLvUp, Play.Game.bLvUp);
-        Assert.Equal(bLvUp ? iLv + 1 : iLv, Play.PP.iNowlv);
+        Assert.Equal(bLvUp ? 2 : 1, Play.PP.iNowlv);
     }
 }
