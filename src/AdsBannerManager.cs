@@ -89,7 +89,11 @@ public class AdsBannerManager : MonoBehaviour {
 		/* クラスの初期化.
 		 * plistにて設定出来無いので、ここで調整.
 		 */
+#if UNITY_IOS
+		strBannerImSpotIdCommon		= strBannerImSpotIdIos;
+#else
 		strBannerImSpotIdCommon		= strBannerImSpotIdAndroid;
+#endif
 
 		// あどふりのバナー表示成否.
 		if ( gcAdsMng.goAdfuri == null || iBannerAdfuriRate <= 0 ) {
@@ -101,7 +105,7 @@ public class AdsBannerManager : MonoBehaviour {
 
 		// nendのバナー表示成否.
 		if( goNendBanner != null && 0 < iBannerNendRate ){
-			if ( strNendApiKeyAndroid != null && iNendSpotIdAndroid != 0 ) {
+			if ( !string.IsNullOrEmpty( strNendApiKeyAndroid ) && iNendSpotIdAndroid != 0 ) {
 				AwakeNendBanner ();
 			} else {
 				iBannerNendRate = 0;
@@ -341,7 +345,9 @@ public class AdsBannerManager : MonoBehaviour {
 			//  表示
 				IMobileSdkAdsUnityPlugin.setVisibility(iImBannerCtrlId, bShow);
 			} else {
+				bImFirstShow = false;
 				AwakeImBanner ();
+				bImFirstShow = ( 0 != iImBannerCtrlId );
 				setShowImBanner( bShow );
 			}
 		} else if( bShow ){

@@ -35,10 +35,14 @@ public static class IMobileSdkAdsUnityPlugin
     static readonly List<string> listObserver = new List<string>();
     static readonly Dictionary<int, string> dicView = new Dictionary<int, string>();
 
+    // Host side, set by a test's own call: show hands out 0 for its control id, as a plugin that lost the ad's place.
+    public static bool ZeroIds;
+
     internal static void Reset()
     {
         listObserver.Clear();
         dicView.Clear();
+        ZeroIds = false;
     }
 
     public static void addObserver(string name) { listObserver.Add(name); }
@@ -89,7 +93,7 @@ public static class IMobileSdkAdsUnityPlugin
         dicView[id] = "i-mobile " + spotId + " " + where;
         AdStandIn.Show(dicView[id], true);
         Answer("imobileSdkAdsSpotDidShow", spotId);
-        return id;
+        return ZeroIds ? 0 : id;
     }
 
     public static void setVisibility(int id, bool visible)

@@ -31,6 +31,7 @@ namespace UnityEngine
         internal static readonly List<Object> listDestroy = new List<Object>();
         internal static List<Action> listNextFrame = new List<Action>();
         internal static int iFrame;
+        internal static HashSet<KeyCode> setKeysBefore = new HashSet<KeyCode>();
 
         public static IEnumerable<GameObject> Roots
         {
@@ -70,6 +71,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Live()) mb.RunInvokes();
             Gui.Clear();
             foreach (MonoBehaviour mb in Live()) if (Alive(mb)) Invoke(mb, "OnGUI");
+            setKeysBefore = new HashSet<KeyCode>(KeysHeld);
             Flush();
         }
 
@@ -129,6 +131,7 @@ namespace UnityEngine
             Log.Clear();
             Gui.Clear();
             KeysHeld.Clear();
+            setKeysBefore.Clear();
             Errors = 0;
             PlayerPrefs.dicPrefs = null;
             AudioListener.volume = 1f;

@@ -82,7 +82,8 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static bool GetKey(KeyCode key) { return Host.KeysHeld.Contains(key); }
+        // Pressed this frame: held now and not in the frame before.
+        public static bool GetKeyDown(KeyCode key) { return Host.KeysHeld.Contains(key) && !Host.setKeysBefore.Contains(key); }
     }
 
     // Saved in a plain text file in the data folder, a line "key=value" each, so a later start finds them.

@@ -12,7 +12,8 @@ public class AdsTests
 
     static AdsManager Ads { get { return AdsManager.instance; } }
 
-    // tests/data/rates/FOLDER/: good (other rates than the inspector's), nocsv (version only), bad (8 columns); none is missing.
+    // tests/data/rates/FOLDER/: good (other rates than the inspector's), nocsv (version only), bad (8 columns),
+    // wide (a header of 8 columns over rows of 9); none is missing.
     static string Rates(string folder, [CallerFilePath] string f = "") { return "file://" + Path.GetDirectoryName(f) + "/data/rates/" + folder + "/"; }
 
     static string[] On(params string[] words) { return AdStandIn.Shown.Where(s => words.Any(s.Contains)).ToArray(); }
@@ -50,6 +51,7 @@ public class AdsTests
     [InlineData("none", 0, null, "VerCheck Miss DefaultSetting", 0, "20 30 1")]
     [InlineData("nocsv", 0, null, "NewFileGet Miss DefaultSetting", 0, "20 30 1")]
     [InlineData("bad", 0, null, "NewFileGet Success\nParam Error", 2, "20 30 1")]
+    [InlineData("wide", 0, null, "Ver Check Success\nNewFileGet Success", 2, "45 15 1")]
     public void RatesComeFromTheServerOrTheCacheOrTheInspector(string folder, int savedVer, string cachedRate, string debug, int ver, string rates)
     {
         string data = Play.NewData(), cache = Path.Combine(data, "cache", "Android.csv");
@@ -111,13 +113,17 @@ public class AdsTests
         }
     }
 
-    [Fact]
-    public void ImobileSpotsRegisterAndShowInTurnAsThePluginAnswersReady()
+    [Theory]
+    [InlineData(AdDataType.enumAdWPosProperty.CENTER, "0,141")]
+    [InlineData(AdDataType.enumAdWPosProperty.RIGHT, "72,141")]
+    public void ImobileSpotsRegisterAndShowInTurnAsThePluginAnswersReady(AdDataType.enumAdWPosProperty iconPos, string iconAt)
     {
         Play.Start();
+        Ads.C_AdIcon[0].gcAdIcon.IconWPosCommon = iconPos;
+        Ads.C_AdIcon[0].gcAdIcon.iIconMarginRightCommon = 10;
         string[] chain = { "i-mobile register inline 31210/220001/610001", "show i-mobile 610001 Banner at Center,BOTTOM",
             "i-mobile register inline 31210/220001/610002", "show i-mobile 610002 Banner at 20,72",
-            "i-mobile register inline 31210/220001/710001", "show i-mobile 710001 ICON at 0,141" };
+            "i-mobile register inline 31210/220001/710001", "show i-mobile 710001 ICON at " + iconAt };
         System.Func<string[]> seen = () => Host.Log.Where(l => l.Contains(" inline ") || l.StartsWith("[ad] show i-mobile 6") || l.StartsWith("[ad] show i-mobile 7"))
             .Select(l => l.Substring(5)).ToArray();
         Assert.Equal(chain.Take(2), seen());
@@ -126,6 +132,37 @@ public class AdsTests
         Play.Wait(1);
         Assert.Equal(chain, seen());
         Assert.True(Ads.C_AdBanner[1].gcAdBanner.bImFirstShow && Ads.C_AdIcon[0].gcAdIcon.bImFirstShow);
+    }
+
+    [Fact]
+    public void AnImobileAdWithoutAControlIdIsRegisteredOnceMoreThenTheOtherNetworkShows()
+    {
+        Play.Start();
+        IMobileSdkAdsUnityPlugin.ZeroIds = true;
+        Play.Wait(1);
+        foreach (string spot in new[] { "610002", "710001" })
+            Assert.Equal(2, Host.Log.Count(l => l.EndsWith("register inline 31210/220001/" + spot)));
+        Play.Send("AdsManager", "testBannerShow", "2");
+        Play.Send("AdsManager", "testIconShow", "1");
+        Assert.Single(On("nend-banner-key2/"));
+        Assert.Single(On("nend-icon-key/"));
+        Assert.Equal(0, Host.Errors);
+    }
+
+    [Fact]
+    public void WithoutTheInterstitialAndWallPrefabsTheSetUpEndsAndTheGamesAdCallsPass()
+    {
+        Play.Start(Play.Saved("Opening=1"), Rates("nocsv"));
+        Ads.gcAdInters = null;
+        Ads.gcAdWall = null;
+        Play.Wait(1);
+        Assert.True(Ads.bAdAwake);
+        Assert.NotEmpty(AdStandIn.Shown);
+        Play.Send("GameMng", "openPopUp", "Gallery");
+        Play.Send("GameMng", "wallOpen");
+        Play.Wait(1);
+        Assert.True(Play.Active("Gallery(Clone)"));
+        Assert.Equal(0, Host.Errors);
     }
 
     [Fact]

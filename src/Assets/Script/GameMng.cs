@@ -705,7 +705,7 @@ public class GameMng : GamePropertyMng {
 		yield return new WaitForSeconds(0f);
 
 		int iMoneyNum = int.Parse(strArrArg[0]);
-		float fInterval = float.Parse(strArrArg[1]);
+		float fInterval = float.Parse(strArrArg[1], System.Globalization.CultureInfo.InvariantCulture);
 
 		genCon();
 		if(1 < iMoneyNum){

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 public class AdsManager : MonoBehaviour
 {
@@ -119,9 +120,15 @@ public class AdsManager : MonoBehaviour
                 iAddMarginTop = (int)(50 * fRatioCalc - 50) / 2;
             }
 
+#if UNITY_IOS
+            strImMediaIdCommon = strImMediaIdIos;
+            strGetFileVerCommon = strGetFileVerIos;
+            strGetFileCommon = strGetFileIos;
+#else
             strImMediaIdCommon = strImMediaIdAndroid;
             strGetFileVerCommon = strGetFileVerAndroid;
             strGetFileCommon = strGetFileAndroid;
+#endif
 
             goTmp = Instantiate(goAdfuri) as GameObject;
             if (goTmp != null)
@@ -211,7 +218,7 @@ public class AdsManager : MonoBehaviour
         int iFileVer = PlayerPrefs.GetInt("AdRateVer", 0);
         bool bFileLoad = false;
         yield return StartCoroutine(ResponceCheckForTimeOutWWW(wwwVer, 5.0f));
-        if (wwwVer.error != null)
+        if (wwwVer.error != null || !wwwVer.isDone)
         {
             if (bAdsDebug)
             {
@@ -234,7 +241,7 @@ public class AdsManager : MonoBehaviour
         {
             www = new WWW("file://" + Application.temporaryCachePath + "/" + strGetFileCommon);
             yield return StartCoroutine(ResponceCheckForTimeOutWWW(www, 5.0f));
-            if (www.error != null)
+            if (www.error != null || !www.isDone)
             {
                 bFileLoad = false;
                 if (bAdsDebug)
@@ -257,7 +264,7 @@ public class AdsManager : MonoBehaviour
         {
             www = new WWW(strGetURLCommon + strGetFileCommon);
             yield return StartCoroutine(ResponceCheckForTimeOutWWW(www, 5.0f));
-            if (www.error != null)
+            if (www.error != null || !www.isDone)
             {
                 if (bAdsDebug)
                 {
@@ -299,7 +306,7 @@ public class AdsManager : MonoBehaviour
             switch (strArrCsvText[i, 7])
             {
                 case  "Banner":
-                    C_AdBanner[iAdNo].gcAdBanner.fBannerRefreshRate = float.Parse(strArrCsvText[i, 0]);
+                    C_AdBanner[iAdNo].gcAdBanner.fBannerRefreshRate = float.Parse(strArrCsvText[i, 0], CultureInfo.InvariantCulture);
                     if (iAdNo == 0)
                     {
                         C_AdBanner[iAdNo].gcAdBanner.iBannerAdfuriRate = int.Parse(strArrCsvText[i, 1]);
@@ -309,7 +316,7 @@ public class AdsManager : MonoBehaviour
                     break;
 
                 case "Icon":
-                    C_AdIcon[iAdNo].gcAdIcon.fIconRefreshRate = float.Parse(strArrCsvText[i, 0]);
+                    C_AdIcon[iAdNo].gcAdIcon.fIconRefreshRate = float.Parse(strArrCsvText[i, 0], CultureInfo.InvariantCulture);
                     C_AdIcon[iAdNo].gcAdIcon.iIconImRate = int.Parse(strArrCsvText[i, 2]);
                     C_AdIcon[iAdNo].gcAdIcon.iIconNendRate = int.Parse(strArrCsvText[i, 3]);
                     break;
@@ -318,7 +325,7 @@ public class AdsManager : MonoBehaviour
                     gcAdInters.iUnitIntersImRate = int.Parse(strArrCsvText[i, 2]);
                     gcAdInters.iUnitIntersNendRate = int.Parse(strArrCsvText[i, 3]);
                     gcAdInters.iUnitIntersAidRate = int.Parse(strArrCsvText[i, 4]);
-                    gcAdInters.fUnitInterVal = float.Parse(strArrCsvText[i, 5]);
+                    gcAdInters.fUnitInterVal = float.Parse(strArrCsvText[i, 5], CultureInfo.InvariantCulture);
                     break;
 
                 case "IntersW":
@@ -357,8 +364,8 @@ public class AdsManager : MonoBehaviour
                             }
                         }
                     }
-                    gcAdInters.fWInterVal1 = float.Parse(strArrCsvText[i, 5]);
-                    gcAdInters.fWInterVal2 = float.Parse(strArrCsvText[i, 6]);
+                    gcAdInters.fWInterVal1 = float.Parse(strArrCsvText[i, 5], CultureInfo.InvariantCulture);
+                    gcAdInters.fWInterVal2 = float.Parse(strArrCsvText[i, 6], CultureInfo.InvariantCulture);
                     gcAdInters.iWViewRate = int.Parse(strArrCsvText[i, 0]);
                     break;
 
@@ -394,8 +401,10 @@ public class AdsManager : MonoBehaviour
             }
         }
         
-        gcAdInters.AwakeInters();
-        gcAdWall.AwakeWall();
+        if (gcAdInters != null)
+            gcAdInters.AwakeInters();
+        if (gcAdWall != null)
+            gcAdWall.AwakeWall();
 
         setImBannerParam();
 
@@ -493,7 +502,7 @@ public class AdsManager : MonoBehaviour
     // インタースティシャル表示フラグの変更
     public void ctrlIntersView(string strAdNetwork)
     {
-        if (bAdAwake)
+        if (bAdAwake && gcAdInters != null)
         {
             switch (strAdNetwork)
             {
@@ -518,7 +527,7 @@ public class AdsManager : MonoBehaviour
 
     public void ctrlIntersDispersionView()
     {
-        if (bAdAwake)
+        if (bAdAwake && gcAdInters != null)
         {
             gcAdInters.setShowIntersDispersion();
         }
@@ -527,7 +536,7 @@ public class AdsManager : MonoBehaviour
     // 条件表示 インタースティシャル
     public void ctrlIntersWTimeLag()
     {
-        if (bAdAwake)
+        if (bAdAwake && gcAdInters != null)
         {
             gcAdInters.setShowIntersWTimeLag();
         }
@@ -536,7 +545,7 @@ public class AdsManager : MonoBehaviour
     // WALLの表示フラグの変更
     public void ctrlWallAdView(string strAdNetwork)
     {
-        if (bAdAwake)
+        if (bAdAwake && gcAdWall != null)
         {
             gcAdWall.setWallAdShow(strAdNetwork);
         }

@@ -33,7 +33,6 @@ public class LibCsvParser : MonoBehaviour
         {
             string[] row = SplitCsvLine(lines[i]);
             width = Mathf.Max(width, row.Length);
-            break;
         }
 
         // 要素数分のサイズで配列を作る

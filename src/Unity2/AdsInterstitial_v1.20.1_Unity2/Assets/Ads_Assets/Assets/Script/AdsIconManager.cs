@@ -81,7 +81,11 @@ public class AdsIconManager : MonoBehaviour
 
 
         // i-mobile
+#if UNITY_IOS
+        strIconImSpotIdCommon = strIconImSpotIdIos;
+#else
         strIconImSpotIdCommon = strIconImSpotIdAndroid;
+#endif
 
         // iconSize
         if( iIconSizeCommon < 47 || 57 < iIconSizeCommon )
@@ -108,7 +112,7 @@ public class AdsIconManager : MonoBehaviour
         // Nend
         if( goNendIcon != null && 0 < iIconNendRate )
         {
-            if( strNendApiKeyAndroid != null && iNendSpotIdAndroid != 0 )
+            if( ! string.IsNullOrEmpty( strNendApiKeyAndroid ) && iNendSpotIdAndroid != 0 )
             {
                 AwakeNendIcon();
             }
@@ -335,6 +339,7 @@ public class AdsIconManager : MonoBehaviour
         iImIconMarginBottom = iIconMarginBottomCommon;
         iImIconMarginTop = iIconMarginTopCommon;
         iImIconMarginLeft = iIconMarginLeftCommon;
+        iImIconMarginRight = iIconMarginRightCommon;
 
         // 画面サイズによる変換
         if( 1.0f < gcAdsMng.fRatioCalc )
@@ -531,7 +536,9 @@ public class AdsIconManager : MonoBehaviour
             else
             {
                 // やり直し
+                bImFirstShow = false;
                 AwakeImIcon();
+                bImFirstShow = ( iImIconCtrlId != 0 );
                 setShowImIcon( bShow );
             }
         }

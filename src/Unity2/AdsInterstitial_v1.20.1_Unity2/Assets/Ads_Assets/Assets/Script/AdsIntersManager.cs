@@ -66,12 +66,18 @@ public class AdsIntersManager : MonoBehaviour
         iUnitIntersAdfuriRate = 0;
 
 
+#if UNITY_IOS
+        strIntersImSpotIdCommon = strIntersImSpotIdIos;
+        strIntersNendApiKeyCommon = strIntersNendApiKeyIos;
+        strIntersNendSpotIdCommon = strIntersNendSpotIdIos;
+#else
         // i-mobile
         strIntersImSpotIdCommon = strIntersImSpotIdAndroid;
 
         // Nend
         strIntersNendApiKeyCommon = strIntersNendApiKeyAndroid;
         strIntersNendSpotIdCommon = strIntersNendSpotIdAndroid;
+#endif
 
 
         if( goNendInters != null && strIntersNendApiKeyCommon != string.Empty && strIntersNendSpotIdCommon != string.Empty )
@@ -105,7 +111,11 @@ public class AdsIntersManager : MonoBehaviour
         if( goAid != null )
         {
             AidManager gcAidMng = goAid.GetComponent<AidManager>();
+#if UNITY_IOS
+            gcAidMng.AidID = strAidIdIos;
+#else
             gcAidMng.AidID = strAidIdAndroid;
+#endif
 
             goTmp = Instantiate( goAid ) as GameObject;
             goTmp.name = "AidManager";
@@ -139,7 +149,7 @@ public class AdsIntersManager : MonoBehaviour
     {
         if( ! bIntersShow )
         {
-            if( Input.GetKey(KeyCode.Home) || Input.GetKey(KeyCode.Escape) || Input.GetKey(KeyCode.Menu) )
+            if( Input.GetKeyDown(KeyCode.Home) || Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Menu) )
             {
                 setShowIntersDispersion();
             }
