@@ -841,7 +841,7 @@ public class GameMng : GamePropertyMng {
 
 					if(0<MyNgui.Scalable.fScalableDiffPos){//NotExtend系
 						S_ObjChara.twpObj.to = new Vector3(arrS_CPDT[gcPP.iNowlv-2].v3LvUpPos.x,
-						                                   arrS_CPDT[gcPP.iNowlv-2].v3LvUpPos.y+MyNgui.Scalable.fScalableDiffPos,
+						                                   arrS_CPDT[gcPP.iNowlv-2].v3LvUpPos.y-MyNgui.Scalable.fScalableDiffPos,
 						                                   arrS_CPDT[gcPP.iNowlv-2].v3LvUpPos.z);
 					}else{//Extend系
 						S_ObjChara.twpObj.to = arrS_CPDT[gcPP.iNowlv-2].v3LvUpPos;
