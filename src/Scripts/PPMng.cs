@@ -133,11 +133,11 @@ public class PPMng : MonoBehaviour
 		PlayerPrefs.Save();
 		getPPExp();
 	}
-	public string getPPELastFoorAppearTime()
+	public string getPPLastFoodAppearTime()
 	{
 		return PlayerPrefs.GetString("LastFoorAppearTime", null);
 	}
-	public void setPPLastFoorAppearTime( string strTick )
+	public void setPPLastFoodAppearTime( string strTick )
 	{
 		PlayerPrefs.SetString( "LastFoorAppearTime", strTick );
 		PlayerPrefs.Save();
@@ -213,7 +213,7 @@ public class PPMng : MonoBehaviour
 	{
 		iReview = PlayerPrefs.GetInt( "Review", 0 );
 	}
-	public void setPPeview()
+	public void setPPReview()
 	{
 		PlayerPrefs.SetInt( "Review", 1 );
 		iReview = 1;

@@ -117,7 +117,7 @@ public class GameMng : GamePropertyMng {
 
 			//リストの最後の食べ物の出現時間から、この動作の間に何個出現するのかを調べて出現させていく
 			iAppearNum = 0;
-			string strTmp = gcPP.getPPELastFoorAppearTime();
+			string strTmp = gcPP.getPPLastFoodAppearTime();
 			if(strTmp != null && strTmp != string.Empty && gcPP.iNowlv < iMaxLv-1 ){
 				long lBefore = System.Convert.ToInt64(strTmp);
 				long lNow = (long)System.DateTime.Now.Ticks;
@@ -669,7 +669,7 @@ public class GameMng : GamePropertyMng {
 			, new Vector3(fXPos,fYPos,0), "Under");
 		
 		long lInstitateTime = (long)System.DateTime.Now.Ticks;
-		gcPP.setPPLastFoorAppearTime(lInstitateTime.ToString());
+		gcPP.setPPLastFoodAppearTime(lInstitateTime.ToString());
 	}
 
 	public void setFoodEat(string[] strArrArg){
@@ -707,17 +707,17 @@ public class GameMng : GamePropertyMng {
 		int iMoneyNum = int.Parse(strArrArg[0]);
 		float fInterval = float.Parse(strArrArg[1], System.Globalization.CultureInfo.InvariantCulture);
 
-		genCon();
+		genCoin();
 		if(1 < iMoneyNum){
 			for(int i = 0;i<iMoneyNum-1;i++){
 				yield return new WaitForSeconds(fInterval);
-				genCon();
+				genCoin();
 			}
 		}
 
 	}
 
-	public void genCon(){
+	public void genCoin(){
 		goTmp = MyMethod.setInstantiate(strGameResPath+"Money");
 		MyMethod.setParrent(ref goTmp,ref goPanel2, new Vector3(0.5f,0.5f,0.5f), v3MoneyPos, "Under");
 		goTmp = null;
@@ -2076,12 +2076,12 @@ public class GameMng : GamePropertyMng {
 	private IEnumerator scCloseResetGameData(){
 		yield return new WaitForSeconds(0.5f);
 
-		execCloseReseGameWindow();
+		execCloseResetGameWindow();
 		goAllNoneActive.SetActive(false);
 	}
 
 	//リセットを執行した場合はこれは必要無い
-	public void execCloseReseGameWindow(){
+	public void execCloseResetGameWindow(){
 		Destroy(S_Reset.goObj);S_Reset.goObj = null;
 		S_Reset = new MyDataType.ObjReset();
 		Resources.UnloadUnusedAssets();
@@ -2106,7 +2106,7 @@ public class GameMng : GamePropertyMng {
 
 
 		goAllNoneActive.SetActive(false);
-		execCloseReseGameWindow();
+		execCloseResetGameWindow();
 		
 
 		Destroy(S_Ending.goObj);S_Ending.goObj = null;
@@ -2204,7 +2204,7 @@ public class GameMng : GamePropertyMng {
 	//for Android title起動時
 	public void callReview(){
 		Application.OpenURL(strReviewURL);
-		gcPP.setPPeview();
+		gcPP.setPPReview();
 	}
 
 
