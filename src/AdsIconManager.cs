@@ -95,7 +95,7 @@ public class AdsIconManager : MonoBehaviour
         // 特定解像度のデフォルト値
         if( 1.0f < gcAdsMng.fRatioCalc )
         {
-            iIconSizeCommon = (int)(gcAdsMng.fRatioCalc * (float)iIconSizeCommon);
+            iIconSizeCommon = (int)(gcAdsMng.fRatioCalc * iIconSizeCommon);
             // 特定解像度のデフォルト値MAX値
             if( 57 < iIconSizeCommon )
             {
@@ -196,12 +196,12 @@ public class AdsIconManager : MonoBehaviour
         {
             if( 0 < argIconMarginBottomCommon )
             {
-                int iTmpMargin = (int)((float)argIconMarginBottomCommon * ((float)gcAdsMng.iWDensity / 320.0f)) - argIconMarginBottomCommon;
+                int iTmpMargin = (int)(argIconMarginBottomCommon * (gcAdsMng.iWDensity / 320.0f)) - argIconMarginBottomCommon;
                 argIconMarginBottomCommon = argIconMarginBottomCommon + (int)(iTmpMargin / 4.0f);
             }
             if( 0 < argIconMarginTopCommon )
             {
-                int iTmpMargin = (int)((float)argIconMarginTopCommon * ((float)gcAdsMng.iWDensity / 320.0f)) - argIconMarginTopCommon;
+                int iTmpMargin = (int)(argIconMarginTopCommon * (gcAdsMng.iWDensity / 320.0f)) - argIconMarginTopCommon;
                 argIconMarginTopCommon = argIconMarginTopCommon + (int)(iTmpMargin / 4.0f);
             }
         }
@@ -219,7 +219,7 @@ public class AdsIconManager : MonoBehaviour
             int iTmpWideSize = gcAdsMng.iWDensity - ( iIconSizeCommon * iIconNumCommon );
             if( iIconNumCommon < iTmpWideSize )
             {
-                calcPaddingIconIdx = (int)(iTmpWideSize / iIconNumCommon);
+                calcPaddingIconIdx = iTmpWideSize / iIconNumCommon;
             }
         }
         else if( IconWPosCommon == AdDataType.enumAdWPosProperty.LEFT || IconWPosCommon == AdDataType.enumAdWPosProperty.RIGHT )
@@ -284,11 +284,11 @@ public class AdsIconManager : MonoBehaviour
         // 画面サイズによる変換
         if( 0 < gcNendAdIcon.margin.bottom && 1.0f < gcAdsMng.fRatioCalc )
         {
-            gcNendAdIcon.margin.bottom = (float)((float)(gcNendAdIcon.margin.bottom * gcAdsMng.fRatioCalc) + gcAdsMng.iAddMarginTop);
+            gcNendAdIcon.margin.bottom = gcNendAdIcon.margin.bottom * gcAdsMng.fRatioCalc + gcAdsMng.iAddMarginTop;
         }
         else if( 0 < gcNendAdIcon.margin.top && 1.0f < gcAdsMng.fRatioCalc )
         {
-            gcNendAdIcon.margin.top = (float)((float)(gcNendAdIcon.margin.top * gcAdsMng.fRatioCalc) + gcAdsMng.iAddMarginTop);
+            gcNendAdIcon.margin.top = gcNendAdIcon.margin.top * gcAdsMng.fRatioCalc + gcAdsMng.iAddMarginTop;
         }
 
 
@@ -346,17 +346,17 @@ public class AdsIconManager : MonoBehaviour
         {
             if( 0 < iImIconMarginBottom )
             {
-                int iTmpMargin = (int)((float)iImIconMarginBottom * gcAdsMng.fRatioCalc - (float)iImIconMarginBottom);
+                int iTmpMargin = (int)(iImIconMarginBottom * gcAdsMng.fRatioCalc - iImIconMarginBottom);
                 iImIconMarginBottom = iImIconMarginBottom + (int)(iTmpMargin / 4.0f);
             }
             if( 0 < iImIconMarginTop )
             {
-                int iTmpMargin = (int)((float)iImIconMarginTop * gcAdsMng.fRatioCalc - (float)iImIconMarginTop);
+                int iTmpMargin = (int)(iImIconMarginTop * gcAdsMng.fRatioCalc - iImIconMarginTop);
                 iImIconMarginTop = iImIconMarginTop +  (int)(iTmpMargin / 4.0f);
             }
             if( 0 < iImIconMarginLeft )
             {
-                int iTmpMargin = (int)((float)iImIconMarginLeft * gcAdsMng.fRatioCalc - (float)iImIconMarginLeft);
+                int iTmpMargin = (int)(iImIconMarginLeft * gcAdsMng.fRatioCalc - iImIconMarginLeft);
                 if( iTmpMargin < 0 )
                 {
                     iTmpMargin = 0;
@@ -365,7 +365,7 @@ public class AdsIconManager : MonoBehaviour
             }
             if( 0 < iImIconMarginRight )
             {
-                int iTmpMargin = (int)((float)iImIconMarginRight * gcAdsMng.fRatioCalc - (float)iImIconMarginRight);
+                int iTmpMargin = (int)(iImIconMarginRight * gcAdsMng.fRatioCalc - iImIconMarginRight);
                 if( iTmpMargin < 0 )
                 {
                     iTmpMargin = 0;

@@ -158,7 +158,7 @@ public class AdsIntersManager : MonoBehaviour
 
 
     // External Function
-    public void setShowAdfuriInters( float fInterVal=(float)(0.0f) )
+    public void setShowAdfuriInters( float fInterVal=0.0f )
     {
         bIntersShow = true;
 
@@ -176,7 +176,7 @@ public class AdsIntersManager : MonoBehaviour
 
 
     // External Function
-    public void setShowNendInters( float fInterVal=(float)(0.0f) )
+    public void setShowNendInters( float fInterVal=0.0f )
     {
         bIntersShow = true;
 
@@ -197,7 +197,7 @@ public class AdsIntersManager : MonoBehaviour
 
 
     // External Function
-    public void setShowImInters( float fInterVal=(float)(0.0f) )
+    public void setShowImInters( float fInterVal=0.0f )
     {
         bIntersShow = true;
 
@@ -215,7 +215,7 @@ public class AdsIntersManager : MonoBehaviour
 
 
     // External Function
-    public void setShowAidInters( float fInterVal=(float)(0.0f) )
+    public void setShowAidInters( float fInterVal=0.0f )
     {
         bIntersShow = true;
 
@@ -240,9 +240,7 @@ public class AdsIntersManager : MonoBehaviour
             bIntersShow = true;
 
 
-            int iTmpTotalView = 0;
-
-            iTmpTotalView = iUnitIntersTotalRate - ( iUnitIntersAdfuriViewNum + iUnitIntersImViewNum + iUnitIntersNendViewNum + iUnitIntersAidViewNum );
+            int iTmpTotalView = iUnitIntersTotalRate - ( iUnitIntersAdfuriViewNum + iUnitIntersImViewNum + iUnitIntersNendViewNum + iUnitIntersAidViewNum );
 
             if( iTmpTotalView <= 0 )
             {
@@ -332,15 +330,15 @@ public class AdsIntersManager : MonoBehaviour
 
         if( WIntersAdNetworkAndroid1 == AdDataType.enumWIntersAndroid.imobile )
         {
-            setShowImInters( (float)(0.0f) );
+            setShowImInters( 0.0f );
         }
         else if( WIntersAdNetworkAndroid1 == AdDataType.enumWIntersAndroid.Nend )
         {
-            setShowNendInters( (float)(0.0f) );
+            setShowNendInters( 0.0f );
         }
         else if( WIntersAdNetworkAndroid1 == AdDataType.enumWIntersAndroid.Aid )
         {
-            setShowAidInters( (float)(0.0f) );
+            setShowAidInters( 0.0f );
         }
 
         if( iWIntersViewNum == iWViewRate )
@@ -349,15 +347,15 @@ public class AdsIntersManager : MonoBehaviour
 
             if( WIntersAdNetworkAndroid2 == AdDataType.enumWIntersAndroid.imobile )
             {
-                setShowImInters( (float)(0.0f) );
+                setShowImInters( 0.0f );
             }
             else if( WIntersAdNetworkAndroid2 == AdDataType.enumWIntersAndroid.Nend )
             {
-                setShowNendInters( (float)(0.0f) );
+                setShowNendInters( 0.0f );
             }
             else if( WIntersAdNetworkAndroid2 == AdDataType.enumWIntersAndroid.Aid )
             {
-                setShowAidInters( (float)(0.0f) );
+                setShowAidInters( 0.0f );
             }
 
             iWIntersViewNum = 0;

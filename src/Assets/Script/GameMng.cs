@@ -120,9 +120,8 @@ public class GameMng : GamePropertyMng {
 			string strTmp = gcPP.getPPLastFoodAppearTime();
 			if(strTmp != null && strTmp != string.Empty && gcPP.iNowlv < iMaxLv-1 ){
 				long lBefore = System.Convert.ToInt64(strTmp);
-				long lNow = (long)System.DateTime.Now.Ticks;
-				long lAppearDiff;//前回からの現在の日付。1秒=10000000
-				lAppearDiff = (lNow-lBefore)/10000000;
+				long lNow = System.DateTime.Now.Ticks;
+				long lAppearDiff = (lNow-lBefore)/10000000;//前回からの現在の日付。1秒=10000000
 
 				iAppearNum = (int)(lAppearDiff/fFoodAppearTime);
 
@@ -668,7 +667,7 @@ public class GameMng : GamePropertyMng {
 		MyMethod.setParrent(ref listFoodAppear,ref goPanel2, Vector3.one
 			, new Vector3(fXPos,fYPos,0), "Under");
 		
-		long lInstitateTime = (long)System.DateTime.Now.Ticks;
+		long lInstitateTime = System.DateTime.Now.Ticks;
 		gcPP.setPPLastFoodAppearTime(lInstitateTime.ToString());
 	}
 
@@ -730,8 +729,7 @@ public class GameMng : GamePropertyMng {
 	public void addExp(int iFoodType){
 
 
-		int iAddExp;
-		iAddExp = (int)fArrFoodSpec[iFoodType,1];
+		int iAddExp = (int)fArrFoodSpec[iFoodType,1];
 
 		//表示
 		gcPP.setPPAddExp(iAddExp);

@@ -97,7 +97,7 @@ public class AdsLook : MonoBehaviour
         }
 
         int iLinesizecomp = strLabelBuild.ToString().ToList().Where(c => c.Equals('\n')).Count();
-        GUI.Box(new Rect(5, 5, Screen.width-10, (guiLabelStyle.fontSize * (int)((double)iLinesizecomp * 1.2)) + 5), string.Empty);
+        GUI.Box(new Rect(5, 5, Screen.width-10, (guiLabelStyle.fontSize * (int)(iLinesizecomp * 1.2)) + 5), string.Empty);
 
         GUI.Label(new Rect(10, 5, Screen.width, Screen.height), strLabelBuild.ToString(), guiLabelStyle);
     }

@@ -574,7 +574,7 @@ public class AdsManager : MonoBehaviour
 
 
         float density = metrics.Get<float>("density");
-        return (int)((float)size / density + .5f);
+        return (int)(size / density + .5f);
     }
 
     private static float getDIP(int size)

@@ -7,20 +7,12 @@ public class LibCsvParser : MonoBehaviour
 
     public static string[,] CSVLoad(ref TextAsset csvtext)
     {
-        string[,] CsvText;
-
-        CsvText = SplitCsvGrid(csvtext.text);
-
-        return CsvText;
+        return SplitCsvGrid(csvtext.text);
     }
 
     public static string[,] CSVLoad(string csvtext)
     {
-        string[,] CsvText;
-
-        CsvText = SplitCsvGrid(csvtext);
-
-        return CsvText;
+        return SplitCsvGrid(csvtext);
     }
 
     public static string[,] SplitCsvGrid(string csvText)
