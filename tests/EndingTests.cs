@@ -1,4 +1,4 @@
-// The ending, the reset and the restarts (issue 6), from saved data near the end, as a person may start it.
+// The ending, the reset and the restarts, from saved data near the end, as a person may start it.
 using System.IO;
 using System.Linq;
 using UnityEngine;

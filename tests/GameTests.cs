@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: from a new start to growing up (opening, foods, feeding, level-up).
+// From a new start to growing up (opening, foods, feeding, level-up).
 public class GameTests
 {
     static string Text(string name) { return GameObject.Find(name).GetComponent<UILabel>().text; }
