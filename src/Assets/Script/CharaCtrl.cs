@@ -7,7 +7,7 @@ public class CharaCtrl : MonoBehaviour {
 	private PPMng gcPP = null;
 	private TweenPosition twpObj = null;	// 移動用
 	public bool bEat = false;			// 食べ物に向かっている
-	private bool bIdol = false;			// 止まったまま
+	private bool bIdle = false;			// 止まったまま
 	public float fMoveSpeed = 150f;		// 移動の速さ
 
 	void Start(){
@@ -26,7 +26,7 @@ public class CharaCtrl : MonoBehaviour {
 
 	// Lvの範囲内をうろうろする
 	public void setCharaAutoMove(){
-		if(bIdol){
+		if(bIdle){
 			return;
 		}
 		MyDataType.CharaPosDataType S_CPDT = gcGame.arrS_CPDT[gcPP.iNowlv-1];
@@ -34,8 +34,8 @@ public class CharaCtrl : MonoBehaviour {
 	}
 
 	// その場で止まる
-	public void setCharaIdol(){
-		bIdol = true;
+	public void setCharaIdle(){
+		bIdle = true;
 		twpObj.enabled = false;
 	}
 

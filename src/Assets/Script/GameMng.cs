@@ -1056,7 +1056,7 @@ public class GameMng : GamePropertyMng {
 
 		//綺麗な終了の為の記述位置
 		if(bEndingEnd){
-			gcChara.setCharaIdol();
+			gcChara.setCharaIdle();
 
 			S_ObjChara.uisObjImgChara.depth = Mathf.RoundToInt((S_ObjChara.goObj.transform.localPosition.y - arrS_CPDT[gcPP.iNowlv-1].fYPosDepth)*-1); 
 			
